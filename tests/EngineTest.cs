@@ -1,0 +1,24 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a fresh scene, time, input, prefs and data folder.</summary>
+public abstract class EngineTest
+{
+    protected readonly string dataPath = Directory.CreateTempSubdirectory().FullName;
+
+    protected EngineTest()
+    {
+        Host.Reset(dataPath);
+    }
+
+    protected static GameObject Go(string name, GameObject parent = null, string tag = "Untagged")
+    {
+        GameObject go = new GameObject(name) { tag = tag };
+        go.transform.SetParent(parent?.transform);
+        return go;
+    }
+}
