@@ -97,14 +97,15 @@ public class Shootable : MonoBehaviour
         {
             PlayerStats.Instance.TakeDamage(1);
             PlayManager.Instance.SetDamageGrace(true);
-            StartCoroutine(grace());
+            // Runs on PlayManager, which outlives this object, so the flag is cleared even when
+            // this shootable is destroyed within the grace period.
+            PlayManager.Instance.StartCoroutine(grace());
         }
 
     }
 
     /// <summary>
-    /// Clears the shared grace flag 1.5 seconds after contact; if this object is destroyed first
-    /// the coroutine stops and the flag stays set.
+    /// Clears the shared grace flag 1.5 seconds after contact.
     /// </summary>
     IEnumerator grace()
     {

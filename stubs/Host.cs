@@ -3,6 +3,7 @@
 // hovers and visibility changes that physics, the mouse and the camera would.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -36,6 +37,9 @@ namespace UnityEngine
             Directory.CreateDirectory(Application.persistentDataPath);
             Random.generator = new System.Random(0);
         }
+
+        /// <summary>The scene's objects, active or not.</summary>
+        public static GameObject[] Objects => Engine.objects.Where(o => !o.prefab).ToArray();
 
         public static void Resolutions(params Resolution[] modes) => Screen.modes = modes;
         public static Resolution ScreenResolution => Screen.current;

@@ -21,4 +21,9 @@ public abstract class EngineTest
         go.transform.SetParent(parent?.transform);
         return go;
     }
+
+    protected static GameObject[] Named(string name) => System.Array.FindAll(Host.Objects, o => o.name == name);
+
+    protected static void Near(Vector3 expected, Vector3 actual) =>
+        Assert.True((expected - actual).magnitude < 0.01f, $"expected {expected}, got {actual}");
 }
