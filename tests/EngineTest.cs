@@ -5,7 +5,10 @@ using Xunit;
 // The engine stand-in is static, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts from a fresh scene, time, input, prefs and data folder.</summary>
+/// <summary>
+/// Each test starts from a fresh scene, time, input, prefs and data folder; a test class builds its
+/// objects in its constructor, since field initializers run before this reset.
+/// </summary>
 public abstract class EngineTest
 {
     protected readonly string dataPath = Directory.CreateTempSubdirectory().FullName;

@@ -3,12 +3,13 @@ using Xunit;
 
 public class LevelTests : EngineTest
 {
-    readonly GameObject camera = Go("Camera");
-    readonly GameObject spawner = Go("EnemySpawn");
+    readonly GameObject camera, spawner;
     readonly EnemySpawn spawn;
 
     public LevelTests()
     {
+        camera = Go("Camera");
+        spawner = Go("EnemySpawn");
         camera.transform.position = new Vector3(100, 10, -20);
         spawn = spawner.AddComponent<EnemySpawn>();
         spawn.enemyPrefab = Host.Prefab(Go("Enemy"));
