@@ -68,8 +68,7 @@ public class Settings : MonoBehaviour {
 
     /// <summary>
     /// Each pending "...UnsavedPreference" key is copied into its saved key and then deleted, so
-    /// running this twice does nothing more the second time. Post-processing has no block here, so
-    /// its pending key stays in place.
+    /// running this twice does nothing more the second time.
     /// </summary>
     public void applyUnsavedChanges() {
         if (PlayerPrefs.HasKey("WindowModeUnsavedPreference")) {
@@ -131,6 +130,12 @@ public class Settings : MonoBehaviour {
             }
             PlayerPrefs.SetInt("VsyncPreference", VsyncUnsavedPreference);
             PlayerPrefs.DeleteKey("VsyncUnsavedPreference");
+        }
+        if (PlayerPrefs.HasKey("PostProcessingUnsavedPreference")) {
+            // As in ApplyVideoSettings, there is no screen setting to switch for it.
+            int PostProcessingUnsavedPreference = PlayerPrefs.GetInt("PostProcessingUnsavedPreference");
+            PlayerPrefs.SetInt("PostProcessingPreference", PostProcessingUnsavedPreference);
+            PlayerPrefs.DeleteKey("PostProcessingUnsavedPreference");
         }
         // Clears the flag so that checkUnsavedChanges closes settings on the next Cancel.
         PlayerPrefs.SetInt("videoUnsavedChanges", 0);

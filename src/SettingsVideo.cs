@@ -376,6 +376,7 @@ public class SettingsVideo : MonoBehaviour {
     }
 
     private void UpdateSelectedQuality(int currentQualityIndex) {
+        qualityText.text = qualityOptions[currentQualityIndex];
     }
 
     private void UpdateSelectedFrameLimit(int currentFrameLimitIndex) {
