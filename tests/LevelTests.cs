@@ -75,6 +75,7 @@ public class LevelTests : EngineTest
         {
             if (item.activeSelf != was) { toggles++; was = !was; }
         }
+        // The 50th toggle comes in the frame that destroys it.
         Assert.Equal(49, toggles);
         Assert.InRange(Time.time, blinkAfter + 2.9f, blinkAfter + 5.1f);
     }

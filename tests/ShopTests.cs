@@ -139,6 +139,7 @@ public class ShopTests : EngineTest
             EventSystem.current.SetSelectedGameObject(null);
         }
         Assert.Equal(40, credits.GetCurrentCredits());
+        Assert.Equal(5, stats.Health);
     }
 
     [Fact]
