@@ -27,9 +27,7 @@ namespace UnityEngine
             Time.time = Time.deltaTime = Engine.fixedTime = 0f;
             Time.timeScale = 1f;
             Input.axes.Clear();
-            Input.buttonsDown.Clear();
-            Input.keysDown.Clear();
-            Input.keysUp.Clear();
+            Input.EndFrame();
             Cursor.visible = true;
             AudioListener.pause = false;
             Resolutions(new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 });

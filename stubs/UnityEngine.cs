@@ -319,6 +319,14 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
+
+        // Presses and releases last one frame.
+        internal static void EndFrame()
+        {
+            buttonsDown.Clear();
+            keysDown.Clear();
+            keysUp.Clear();
+        }
     }
 
     public struct Resolution
