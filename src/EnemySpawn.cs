@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -23,7 +24,6 @@ public class EnemySpawn : MonoBehaviour
     
     int qtySpawned;
     int rand;
-    int multiplierBlinkCount;
 
     void Start()
     {
@@ -56,14 +56,14 @@ public class EnemySpawn : MonoBehaviour
                 if (chest)
                 {
                     spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 28, Random.Range(8, 16), 0), Quaternion.identity) as GameObject;
-                    // Blinking starts after 40 s, or 30 s for power-ups, and reads spawnedEnemy at
-                    // that time, so it acts on the latest spawn.
-                    InvokeRepeating("blinkAndDestroy", 40f, 0.06f);
+                    // Blinking starts 40 s after this spawn, or 30 s for power-ups, and acts on this
+                    // spawn alone.
+                    StartCoroutine(blinkAndDestroy(spawnedEnemy, 40f));
                 }
                 else if (powerUp)
                 {
                     spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 25, Random.Range(6, 18), 0), Quaternion.identity) as GameObject;
-                    InvokeRepeating("blinkAndDestroy", 30f, 0.06f);
+                    StartCoroutine(blinkAndDestroy(spawnedEnemy, 30f));
                 }
                 else
                 {
@@ -89,12 +89,12 @@ public class EnemySpawn : MonoBehaviour
                 if (chest)
                 {
                     spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 28, Random.Range(8, 12), 0), Quaternion.identity) as GameObject;
-                    InvokeRepeating("blinkAndDestroy", 40f, 0.06f);
+                    StartCoroutine(blinkAndDestroy(spawnedEnemy, 40f));
                 }
                 else if (powerUp)
                 {
                     spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 25, Random.Range(6, 18), 0), Quaternion.identity) as GameObject;
-                    InvokeRepeating("blinkAndDestroy", 30f, 0.06f);
+                    StartCoroutine(blinkAndDestroy(spawnedEnemy, 30f));
                 }
                 else
                 {
@@ -118,40 +118,30 @@ public class EnemySpawn : MonoBehaviour
     }
 
     //BLINK 50x then kill
-    void blinkAndDestroy()
+    IEnumerator blinkAndDestroy(GameObject spawned, float delay)
     {
+        yield return new WaitForSeconds(delay);
         // 50 toggles at 0.06 s is about 3 s of blinking before the object is destroyed.
-        multiplierBlinkCount++;
-        // The object may already be gone; stop the timer instead of toggling nothing.
-        if (spawnedEnemy == null)
+        for (int multiplierBlinkCount = 1; ; multiplierBlinkCount++)
         {
-            stopBlink();
-            return;
-        }
+            // The object may already be gone; stop instead of toggling nothing.
+            if (spawned == null)
+                yield break;
 
-        if (spawnedEnemy.activeSelf)
-        {
-            spawnedEnemy.SetActive(false);
+            if (spawned.activeSelf)
+            {
+                spawned.SetActive(false);
+            }
+            else
+            {
+                spawned.SetActive(true);
+            }
+            if (multiplierBlinkCount >= 50)
+            {
+                Destroy(spawned);
+                yield break;
+            }
+            yield return new WaitForSeconds(0.06f);
         }
-        else
-        {
-            spawnedEnemy.SetActive(true);
-        }
-        if (multiplierBlinkCount >= 50)
-        {
-            multiplierBlinkCount = 0;
-            stopBlinkAndDestroy();
-        }
-    }
-
-    void stopBlinkAndDestroy()
-    {
-        CancelInvoke("blinkAndDestroy");
-        Destroy(spawnedEnemy);
-    }
-
-    void stopBlink()
-    {
-        CancelInvoke("blinkAndDestroy");
     }
 }

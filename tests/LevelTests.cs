@@ -55,29 +55,46 @@ public class LevelTests : EngineTest
     [Theory]
     [InlineData(true, 28, 40)]
     [InlineData(false, 25, 30)]
-    public void ChestsAndPowerUpsWaitStayStillAndBlinkOut(bool chest, int offset, int blinkAfter)
+    public void ChestsAndPowerUpsWaitStayStillAndEachBlinksOutOnItsOwnTimer(bool chest, int offset, int blinkAfter)
     {
         spawn.chest = chest;
         spawn.powerUp = !chest;
-        spawn.maxQuantity = 1;
+        spawn.maxQuantity = 2;
         Host.Step();
         Assert.Equal(0, spawner.transform.childCount);
-        while (spawner.transform.childCount == 0) Host.Step();
-        Assert.InRange(Time.time, 0.99f, 2.05f);
-        GameObject item = spawner.transform.GetChild(0).gameObject;
-        Assert.Equal(offset, System.Math.Abs(item.transform.position.x - 100), 3);
-        Assert.Equal(new Vector3(0, 0, 0), item.GetComponent<Rigidbody>().velocity);
-
-        Host.Run(blinkAfter - 0.1f);
-        Assert.True(item.activeSelf);
-        int toggles = 0;
-        for (bool was = true; item != null; Host.Step())
+        GameObject[] items = new GameObject[2];
+        float[] born = new float[2];
+        for (int n = 0; n < 2; Host.Step())
+            if (spawner.transform.childCount > n) { items[n] = spawner.transform.GetChild(n).gameObject; born[n++] = Time.time; }
+        Assert.InRange(born[0], 0.99f, 2.05f);
+        foreach (GameObject item in items)
         {
-            if (item.activeSelf != was) { toggles++; was = !was; }
+            Assert.Equal(offset, System.Math.Abs(item.transform.position.x - 100), 3);
+            Assert.Equal(new Vector3(0, 0, 0), item.GetComponent<Rigidbody>().velocity);
         }
-        // The 50th toggle comes in the frame that destroys it.
-        Assert.Equal(49, toggles);
-        Assert.InRange(Time.time, blinkAfter + 2.9f, blinkAfter + 5.1f);
+
+        // Each item starts blinking blinkAfter seconds after its own spawn and goes about 3 s later.
+        int[] toggles = new int[2];
+        bool[] shown = { true, true };
+        float[] gone = new float[2];
+        while (gone[0] == 0 || gone[1] == 0)
+        {
+            Host.Step();
+            for (int i = 0; i < 2; i++)
+            {
+                if (gone[i] > 0) continue;
+                if (items[i] == null) { gone[i] = Time.time; continue; }
+                if (items[i].activeSelf == shown[i]) continue;
+                if (toggles[i]++ == 0) Assert.Equal(born[i] + blinkAfter, Time.time, 0.05f);
+                shown[i] = !shown[i];
+            }
+        }
+        for (int i = 0; i < 2; i++)
+        {
+            // The 50th toggle comes in the frame that destroys it.
+            Assert.Equal(49, toggles[i]);
+            Assert.InRange(gone[i] - born[i], blinkAfter + 2.9f, blinkAfter + 3.1f);
+        }
     }
 
     [Theory]
