@@ -35,8 +35,10 @@ public static class FBPP
         Application.Save(file, data);
     }
 
+    /// <summary>A null is no string: nothing is stored or written.</summary>
     public static void SetString(string key, string value)
     {
+        if (value == null) return;
         Saved.strings[key] = value;
         Application.Save(file, data);
     }

@@ -122,8 +122,10 @@ public class RoundTests : EngineTest
         Assert.False(sfx.isPlaying || hurtUI.activeSelf);
     }
 
-    [Fact]
-    public void GameOverSavesTheScoreShowsTheTableAndOpensItsNameField()
+    [Theory]
+    [InlineData("ZED", "IGNORED", "ZED")]
+    [InlineData("", "", "ANON")]
+    public void GameOverSavesTheScoreShowsTheTableAndOpensItsNameField(string typed, string below, string name)
     {
         SaveTable("50 A,30 B,20 C");
         BuildPlay(30);
@@ -145,9 +147,10 @@ public class RoundTests : EngineTest
         Assert.Equal(hurt.newHighScoreSFX, sfx.clip);
         Assert.Equal(0, Time.timeScale);
 
-        // Name entry: the first non-empty field names the slot that holds this run's score.
-        fields[3].GetComponent<TMP_InputField>().text = "ZED";
-        fields[6].GetComponent<TMP_InputField>().text = "IGNORED";
+        // Name entry: the first non-empty field names the slot that holds this run's score; with
+        // every field empty the row keeps ANON.
+        fields[1].GetComponent<TMP_InputField>().text = typed;
+        fields[2].GetComponent<TMP_InputField>().text = below;
         Host.KeyUp(KeyCode.Return);
         Host.Step();
         Assert.False(newHighScoreUI.activeSelf);
@@ -156,7 +159,7 @@ public class RoundTests : EngineTest
 
         // The table outlives a restart.
         Host.Reset(dataPath);
-        Assert.Equal("50 A,30 ZED,30 B,20 C", SavedTable());
+        Assert.Equal("50 A,30 " + name + ",30 B,20 C", SavedTable());
     }
 
     [Fact]
