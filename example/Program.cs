@@ -46,8 +46,8 @@ static class Program
         camera.AddComponent<CameraMove>().player = player;
         camera.AddComponent<AudioSource>().Play();
 
-        GameObject spawner = Go("EnemySpawn");
-        enemies = Go("Enemies", spawner);
+        // EnemySpawn caps the count of its own children, so its spawns are parented to it.
+        GameObject spawner = enemies = Go("EnemySpawn");
         GameObject enemy = Host.Prefab(Go("Enemy", tag: "Shootable"));
         enemy.AddComponent<Rigidbody>();
         enemy.AddComponent<Collider>();
