@@ -124,6 +124,7 @@ public class SettingsTests : EngineTest
     public void OptionsWrapAndMarkOnlyRealChangesAsPending()
     {
         Open();
+        settings.ShowSettings();
         video.FrameLimitCycle("previous");
         Assert.Equal("240", video.frameLimitText.text);
         Assert.Equal(6, PlayerPrefs.GetInt("FrameLimitUnsavedPreference"));
