@@ -13,17 +13,7 @@ public static class FBPP
     }
 
     const string file = "fbpp.json";
-    static Data data;
-    static int loadedBoot = -1;
-
-    static Data Saved
-    {
-        get
-        {
-            if (loadedBoot != Engine.boot) { data = Application.Load<Data>(file); loadedBoot = Engine.boot; }
-            return data;
-        }
-    }
+    static Data Saved => Application.Load<Data>(file);
 
     public static bool HasKeyForInt(string key) => Saved.ints.ContainsKey(key);
     public static int GetInt(string key, int defaultValue = 0) => Saved.ints.TryGetValue(key, out int value) ? value : defaultValue;
@@ -32,7 +22,7 @@ public static class FBPP
     public static void SetInt(string key, int value)
     {
         Saved.ints[key] = value;
-        Application.Save(file, data);
+        Application.Save(file, Saved);
     }
 
     /// <summary>A null is no string: nothing is stored or written.</summary>
@@ -40,6 +30,6 @@ public static class FBPP
     {
         if (value == null) return;
         Saved.strings[key] = value;
-        Application.Save(file, data);
+        Application.Save(file, Saved);
     }
 }

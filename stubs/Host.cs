@@ -23,7 +23,7 @@ namespace UnityEngine
             Engine.scenes.Clear();
             Engine.activeScene = "";
             Engine.sceneToLoad = null;
-            Engine.boot++;
+            Application.loaded.Clear();
             Time.time = Time.deltaTime = Engine.fixedTime = 0f;
             Time.timeScale = 1f;
             Input.axes.Clear();

@@ -364,11 +364,17 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         public static string persistentDataPath { get; internal set; }
 
-        // A saved file is read once per host start, at first use.
+        // Saved files read since the host started: each is read once, at first use.
+        internal static readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
+
         internal static T Load<T>(string file) where T : new()
         {
-            string path = Path.Combine(persistentDataPath, file);
-            return File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path)) : new T();
+            if (!loaded.TryGetValue(file, out object data))
+            {
+                string path = Path.Combine(persistentDataPath, file);
+                loaded[file] = data = File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path)) : new T();
+            }
+            return (T)data;
         }
 
         internal static void Save<T>(string file, T data) =>
@@ -378,17 +384,7 @@ namespace UnityEngine
     /// <summary>Kept in memory; Save writes them to a file in the data folder.</summary>
     public static class PlayerPrefs
     {
-        static Dictionary<string, int> prefs;
-        static int loadedBoot = -1;
-
-        static Dictionary<string, int> Prefs
-        {
-            get
-            {
-                if (loadedBoot != Engine.boot) { prefs = Application.Load<Dictionary<string, int>>("playerprefs.json"); loadedBoot = Engine.boot; }
-                return prefs;
-            }
-        }
+        static Dictionary<string, int> Prefs => Application.Load<Dictionary<string, int>>("playerprefs.json");
 
         public static int GetInt(string key) => Prefs.TryGetValue(key, out int value) ? value : 0;
         public static void SetInt(string key, int value) => Prefs[key] = value;
