@@ -240,10 +240,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1f;
 
-        /// <summary>A force over one fixed step; each fixed step then moves the object by the velocity.</summary>
-        public void AddForce(Vector3 force) => velocity += force * Time.fixedDeltaTime / mass;
+        /// <summary>A force over one fixed step on a mass of 1; each fixed step then moves the object by the velocity.</summary>
+        public void AddForce(Vector3 force) => velocity += force * Time.fixedDeltaTime;
     }
 
     public class Collider : Component
