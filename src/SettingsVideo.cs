@@ -443,11 +443,12 @@ public class SettingsVideo : MonoBehaviour {
 
     /// <summary>
     /// A missing key falls back to a default: the last resolution in Screen.resolutions, exclusive
-    /// fullscreen, quality 2, no frame cap, vsync off, post-processing on. A stored index is used
-    /// without a range check.
+    /// fullscreen, quality 2, no frame cap, vsync off, post-processing on. A stored resolution
+    /// index past this display's modes falls back too; the other stored indices are used without a
+    /// range check.
     /// </summary>
     public void LoadVideoPreferences() {
-        if (PlayerPrefs.HasKey("ResolutionPreference")) {
+        if (PlayerPrefs.HasKey("ResolutionPreference") && PlayerPrefs.GetInt("ResolutionPreference") < resolutions.Length) {
             currentResolutionIndex = PlayerPrefs.GetInt("ResolutionPreference");
         } else {
             currentResolutionIndex = resolutions.Length - 1;

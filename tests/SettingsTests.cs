@@ -118,6 +118,14 @@ public class SettingsTests : EngineTest
         Assert.Equal(5, Host.QualityLevel);
         Assert.Equal(60, Application.targetFrameRate);
         Assert.Equal(1, QualitySettings.vSyncCount);
+
+        // A resolution saved on a display with more modes falls back to this display's last one.
+        PlayerPrefs.SetInt("ResolutionPreference", 2);
+        PlayerPrefs.Save();
+        Host.Reset(dataPath);
+        Open();
+        Assert.Equal("1920 x 1080 @ 60Hz", video.resolutionText.text);
+        Assert.Equal(1920, Host.ScreenResolution.width);
     }
 
     [Fact]
