@@ -42,9 +42,6 @@ public class ShopSelectSubMenu : MonoBehaviour, ISelectHandler, IPointerEnterHan
     private void SetSelectedSubMenu()
     {
         Shop shopScript = shopObject.gameObject.GetComponent<Shop>();
-        // ShowSubMenu moves selection to the submenu's first button, which in turn fires that
-        // button's OnSelect.
-        shopScript.ShowSubMenu(subMenuName);
 
         // Clears item stats and labels left over from a previous item selection.
         statsBlast.SetActive(false);
@@ -55,5 +52,8 @@ public class ShopSelectSubMenu : MonoBehaviour, ISelectHandler, IPointerEnterHan
         itemLocationTextObject.SetActive(false);
         itemNameTextObject.SetActive(false);
 
+        // ShowSubMenu moves selection to the submenu's first button, which in turn fires that
+        // button's OnSelect and shows its stats and labels.
+        shopScript.ShowSubMenu(subMenuName);
     }
 }

@@ -95,7 +95,9 @@ public class ShopTests : EngineTest
         Assert.True(shop.shopMenuAmmoRear.activeSelf && shop.shopSubMenuBackgroundObject.activeSelf);
         Assert.False(shop.shopMenuAmmoFront.activeSelf || shop.leaveTextEsc.activeSelf);
         Assert.Equal(shop.rearShopButton, EventSystem.current.currentSelectedGameObject);
-        Assert.False(nameLabel.activeSelf || locationLabel.activeSelf || stats4[1].activeSelf);
+        // The first item's own selection shows its name, mount and stats after the submenu's clear.
+        Assert.Equal(("Phase", "rear"), (Text(nameLabel), Text(locationLabel)));
+        Assert.True(nameLabel.activeSelf && locationLabel.activeSelf && stats4[1].activeSelf && shop.shopBuySectionObject.activeSelf);
 
         Host.Button("Cancel");
         Host.Step();
