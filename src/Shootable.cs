@@ -20,6 +20,7 @@ public class Shootable : MonoBehaviour
     bool audioPlayed;
     bool plsKillMe;
     bool initVfx;
+    bool blinking;
     public float prizeDelay = 0.5f;
     bool prizeSpawned;
     GameObject hitDisplay;
@@ -190,9 +191,12 @@ public class Shootable : MonoBehaviour
             {
                 if (shouldBlink)
                 {
-                    // Called every frame in this window, so repeating invokes pile up until
-                    // CancelInvoke clears them all.
-                    InvokeRepeating("blink", 0f, .03f);   // start blinking after disappearDelay
+                    // Started once; this window is checked every frame.
+                    if (!blinking)
+                    {
+                        InvokeRepeating("blink", 0f, .03f);   // start blinking after disappearDelay
+                        blinking = true;
+                    }
 
                     if ((currentTime - timeDied >= disappearDelay + timeBlinking))
                     {

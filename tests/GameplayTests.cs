@@ -123,9 +123,15 @@ public class GameplayTests : EngineTest
         Assert.True(vfx.activeSelf);
         Assert.True(enemy.GetComponent<Renderer>().enabled);
 
-        bool blinked = false;
-        for (int i = 0; i < 30; i++) { Host.Step(); blinked |= !enemy.gameObject.activeSelf; }
-        Assert.True(blinked);
+        // From disappearDelay the object flips on every 0.03 s tick until timeBlinking is over.
+        string flips = "";
+        for (int i = 0; i < 20; i++)
+        {
+            bool was = enemy.gameObject.activeSelf;
+            Host.Step(0.03f);
+            flips += was != enemy.gameObject.activeSelf ? "x" : ".";
+        }
+        Assert.Matches(@"^\.+x{10,11}\.+$", flips);
         enemy.Damage(5);
         Host.Run(0.1f);
         Assert.False(enemy.GetComponent<Renderer>().enabled);
