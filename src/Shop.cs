@@ -164,8 +164,8 @@ public class Shop : MonoBehaviour
     {
         if (selectedItemLocation == "health")
         {
-            // Multiplier is read at selection time, so the shown price updates only when the item
-            // is reselected.
+            // Multiplier is read at selection time; Buy raises the price of the item still
+            // selected.
             healthPrice = price * healthPriceMultiplier;
             if (healthPrice > maxHealthPrice)
             {
@@ -328,8 +328,16 @@ public class Shop : MonoBehaviour
 
             if (success)
             {
-                // Raises the price of the next health purchase only after a successful one.
-                healthPriceMultiplier *= healthPurchasedMultiplier;
+                // Raises the price of the next health purchase only after a successful one. Past
+                // maxHealthPrice every price is capped, so the multiplier stops there, before it
+                // can overflow.
+                if (healthPriceMultiplier <= maxHealthPrice)
+                    healthPriceMultiplier *= healthPurchasedMultiplier;
+                // Buying again without reselecting pays the raised price too.
+                selectedItemPrice *= healthPurchasedMultiplier;
+                if (selectedItemPrice > maxHealthPrice)
+                    selectedItemPrice = maxHealthPrice;
+                shopPriceValue.text = selectedItemPrice.ToString("0");
 
                 switch (selectedItemName)
                 {
