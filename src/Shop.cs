@@ -82,6 +82,7 @@ public class Shop : MonoBehaviour
     static string selectedItemName;
     static string selectedItemLocation;
     static int selectedItemPrice;
+    static int selectedItemBasePrice;
 
     private void Start()
     {
@@ -162,6 +163,7 @@ public class Shop : MonoBehaviour
     /// </summary>
     public void SetSelectedItemPrice(int price)
     {
+        selectedItemBasePrice = price;
         if (selectedItemLocation == "health")
         {
             // Multiplier is read at selection time; Buy raises the price of the item still
@@ -334,10 +336,7 @@ public class Shop : MonoBehaviour
                 if (healthPriceMultiplier <= maxHealthPrice)
                     healthPriceMultiplier *= healthPurchasedMultiplier;
                 // Buying again without reselecting pays the raised price too.
-                selectedItemPrice *= healthPurchasedMultiplier;
-                if (selectedItemPrice > maxHealthPrice)
-                    selectedItemPrice = maxHealthPrice;
-                shopPriceValue.text = selectedItemPrice.ToString("0");
+                SetSelectedItemPrice(selectedItemBasePrice);
 
                 switch (selectedItemName)
                 {
