@@ -20,7 +20,6 @@ public class Shootable : MonoBehaviour
     bool audioPlayed;
     bool plsKillMe;
     bool initVfx;
-    bool blinking;
     public float prizeDelay = 0.5f;
     bool prizeSpawned;
     GameObject hitDisplay;
@@ -192,11 +191,8 @@ public class Shootable : MonoBehaviour
                 if (shouldBlink)
                 {
                     // Started once; this window is checked every frame.
-                    if (!blinking)
-                    {
+                    if (!IsInvoking("blink"))
                         InvokeRepeating("blink", 0f, .03f);   // start blinking after disappearDelay
-                        blinking = true;
-                    }
 
                     if ((currentTime - timeDied >= disappearDelay + timeBlinking))
                     {

@@ -109,6 +109,8 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Call { target = this, method = methodName, due = Time.time + time, rate = repeatRate });
 
+        public bool IsInvoking(string methodName) => Engine.invokes.Any(c => c.target == this && c.method == methodName && !c.cancelled);
+
         public void CancelInvoke(string methodName)
         {
             foreach (Engine.Call c in Engine.invokes.Where(c => c.target == this && c.method == methodName)) c.cancelled = true;
