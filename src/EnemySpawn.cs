@@ -55,19 +55,19 @@ public class EnemySpawn : MonoBehaviour
             {
                 if (chest)
                 {
-                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 28, Random.Range(8, 16), 0), Quaternion.identity) as GameObject;
+                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 28, Random.Range(8, 16), 0), Quaternion.identity);
                     // Blinking starts 40 s after this spawn, or 30 s for power-ups, and acts on this
                     // spawn alone.
                     StartCoroutine(blinkAndDestroy(spawnedEnemy, 40f));
                 }
                 else if (powerUp)
                 {
-                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 25, Random.Range(6, 18), 0), Quaternion.identity) as GameObject;
+                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 25, Random.Range(6, 18), 0), Quaternion.identity);
                     StartCoroutine(blinkAndDestroy(spawnedEnemy, 30f));
                 }
                 else
                 {
-                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 26, Random.Range(4, 17), 0), Quaternion.identity) as GameObject;
+                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x - 26, Random.Range(4, 17), 0), Quaternion.identity);
                 }
 
                 spawnedEnemy.transform.SetParent(parentObject.transform);
@@ -88,17 +88,17 @@ public class EnemySpawn : MonoBehaviour
             {
                 if (chest)
                 {
-                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 28, Random.Range(8, 12), 0), Quaternion.identity) as GameObject;
+                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 28, Random.Range(8, 12), 0), Quaternion.identity);
                     StartCoroutine(blinkAndDestroy(spawnedEnemy, 40f));
                 }
                 else if (powerUp)
                 {
-                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 25, Random.Range(6, 18), 0), Quaternion.identity) as GameObject;
+                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 25, Random.Range(6, 18), 0), Quaternion.identity);
                     StartCoroutine(blinkAndDestroy(spawnedEnemy, 30f));
                 }
                 else
                 {
-                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 26, Random.Range(4, 17), 0), Quaternion.identity) as GameObject;
+                    spawnedEnemy = Instantiate(enemyPrefab, new Vector3(mainCamera.transform.position.x + 26, Random.Range(4, 17), 0), Quaternion.identity);
                 }                
                 
                 spawnedEnemy.transform.SetParent(parentObject.transform);

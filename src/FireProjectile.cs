@@ -42,7 +42,7 @@ public class FireProjectile : MonoBehaviour
             Vector3 bulletPos = origin + (headingForward * forwardDistance);
             // The bullet spawns 1 unit ahead with a fixed z rotation; its travel direction comes
             // only from the force along this object's forward axis.
-            GameObject bulletBuild = Instantiate(bullet, bulletPos, Quaternion.identity) as GameObject;
+            GameObject bulletBuild = Instantiate(bullet, bulletPos, Quaternion.identity);
             Vector3 rotateBullet = new Vector3(0, 0, startingRotation);
             bulletBuild.transform.eulerAngles = rotateBullet;
             bulletBuild.GetComponent<Rigidbody>().AddForce(headingForward * bulletSpeed);

@@ -38,7 +38,7 @@ public class ShopSelectItem : MonoBehaviour, ISelectHandler, IPointerEnterHandle
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (((BaseEventData)eventData).selectedObject != gameObject)
+        if (eventData.selectedObject != gameObject)
         {
             EventSystem.current.SetSelectedGameObject(gameObject);
         }

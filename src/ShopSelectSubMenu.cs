@@ -32,7 +32,7 @@ public class ShopSelectSubMenu : MonoBehaviour, ISelectHandler, IPointerEnterHan
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (((BaseEventData)eventData).selectedObject != gameObject)
+        if (eventData.selectedObject != gameObject)
         {
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
