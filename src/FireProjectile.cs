@@ -36,7 +36,6 @@ public class FireProjectile : MonoBehaviour
             Vector3 origin = transform.position;
 
             Vector3 headingForward = transform.forward;
-            Quaternion bulletRotation = transform.rotation;
             // depending on which prefab bullet oriented to, may need to change forward distance up or back
             float forwardDistance = 1f;
             Vector3 bulletPos = origin + (headingForward * forwardDistance);

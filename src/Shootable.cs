@@ -227,7 +227,7 @@ public class Shootable : MonoBehaviour
             if (spawnPrize && plsKillMe && !prizeSpawned && (currentTime - timeDied >= prizeDelay))
             {
                 prizeSpawned = true;
-                GameObject prizeInstance = Instantiate(prizePrefab, new Vector3(transform.position.x, transform.position.y), Quaternion.identity);
+                Instantiate(prizePrefab, new Vector3(transform.position.x, transform.position.y), Quaternion.identity);
                 return;
             }
         }
