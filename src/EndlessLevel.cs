@@ -65,17 +65,17 @@ public class EndlessLevel : MonoBehaviour
         if (other.gameObject.tag == "Projectile")
         {
             //reference the velocity
-            Rigidbody og = other.GetComponent<Rigidbody>();
+            Rigidbody originalRigidbody = other.GetComponent<Rigidbody>();
 
             //instantiate a new copy of projectile
-            GameObject oldRocket = Instantiate(other.gameObject);
+            GameObject newRocket = Instantiate(other.gameObject);
 
 
             //put in new position
-            oldRocket.transform.position = new Vector3(mapBoundary.transform.position.x + padding , other.transform.position.y, other.transform.position.z);
+            newRocket.transform.position = new Vector3(mapBoundary.transform.position.x + padding , other.transform.position.y, other.transform.position.z);
 
             //restore velocity
-            oldRocket.GetComponent<Rigidbody>().velocity = og.velocity;
+            newRocket.GetComponent<Rigidbody>().velocity = originalRigidbody.velocity;
 
         }
     }

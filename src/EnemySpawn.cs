@@ -122,7 +122,7 @@ public class EnemySpawn : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         // 50 toggles at 0.06 s is about 3 s of blinking before the object is destroyed.
-        for (int multiplierBlinkCount = 1; ; multiplierBlinkCount++)
+        for (int blinkCount = 1; ; blinkCount++)
         {
             // The object may already be gone; stop instead of toggling nothing.
             if (spawned == null)
@@ -136,7 +136,7 @@ public class EnemySpawn : MonoBehaviour
             {
                 spawned.SetActive(true);
             }
-            if (multiplierBlinkCount >= 50)
+            if (blinkCount >= 50)
             {
                 Destroy(spawned);
                 yield break;

@@ -64,8 +64,8 @@ public class SettingsVideo : MonoBehaviour {
         qualityOptions = QualitySettings.names;
         // The order of these entries sets the stored index, and Settings.applyUnsavedChanges
         // splits an identical string, so both must change together.
-        string frmLmtControl = "Off|30|60|90|120|144|240";
-        frameLimitOptions = frmLmtControl.Split('|');
+        string frameLimitOptControl = "Off|30|60|90|120|144|240";
+        frameLimitOptions = frameLimitOptControl.Split('|');
         string offOnControl = "Off|On";
         vsyncOptions = offOnControl.Split('|');
         postProcessingOptions = offOnControl.Split('|');
@@ -387,7 +387,7 @@ public class SettingsVideo : MonoBehaviour {
         vsyncText.text = vsyncOptions[currentVsyncIndex];
     }
 
-    private void UpdateSelectedPostProcessing(int currentVsyncIndex) {
+    private void UpdateSelectedPostProcessing(int currentPostProcessingIndex) {
         postProcessingText.text = postProcessingOptions[currentPostProcessingIndex];
     }
 
