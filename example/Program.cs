@@ -47,7 +47,7 @@ static class Program
         camera.AddComponent<AudioSource>().Play();
 
         // EnemySpawn caps the count of its own children, so its spawns are parented to it.
-        GameObject spawner = enemies = Go("EnemySpawn");
+        enemies = Go("EnemySpawn");
         GameObject enemy = Host.Prefab(Go("Enemy", tag: "Shootable"));
         enemy.AddComponent<Rigidbody>();
         enemy.AddComponent<Collider>();
@@ -56,7 +56,7 @@ static class Program
         shootable.objectRenderer = shootable.objectCollider = shootable.objectRigidBody = enemy;
         shootable.disappearDelay = 0.2f;
         shootable.destroyDelay = 0.3f;
-        EnemySpawn spawn = spawner.AddComponent<EnemySpawn>();
+        EnemySpawn spawn = enemies.AddComponent<EnemySpawn>();
         (spawn.enemyPrefab, spawn.parentObject, spawn.mainCamera, spawn.maxQuantity) = (enemy, enemies, camera, 8);
 
         GameObject ui = Go("UI");
