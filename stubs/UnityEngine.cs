@@ -385,12 +385,13 @@ namespace UnityEngine
     /// <summary>Kept in memory; Save writes them to a file in the data folder.</summary>
     public static class PlayerPrefs
     {
-        static Dictionary<string, int> Prefs => Application.Load<Dictionary<string, int>>("playerprefs.json");
+        const string file = "playerprefs.json";
+        static Dictionary<string, int> Prefs => Application.Load<Dictionary<string, int>>(file);
 
         public static int GetInt(string key) => Prefs.TryGetValue(key, out int value) ? value : 0;
         public static void SetInt(string key, int value) => Prefs[key] = value;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) => Prefs.Remove(key);
-        public static void Save() => Application.Save("playerprefs.json", Prefs);
+        public static void Save() => Application.Save(file, Prefs);
     }
 }
